@@ -40,7 +40,7 @@ namespace ClasseBiblioteca
                     string atualizacao = "cvei_data_atualizacao = now()";
                     for (int i = 0; i < colunas.Length; i++)
                     {
-                        if (valores[i] == null || ((valores[i] is int || valores[i] is decimal) && (Convert.ToDecimal(valores[i]) == -1 || Convert.ToDecimal(valores[i]) == 0)))
+                        if (valores[i] == null || ((valores[i] is int || valores[i] is decimal) && Convert.ToDecimal(valores[i]) is -1m or 0m))
                             continue;
                         atualizacao += ", " + colunas[i] + " = @" + colunas[i];
                         conectaBanco.ComandoMySql.Parameters.AddWithValue("@" + colunas[i], valores[i]);
