@@ -56,7 +56,6 @@ namespace Kernel_Dalravex
                 // After Dispose this instance's connection cannot be reopened, so each
                 // ConectaBancoMySql is good for one open/close cycle.
                 conexaoMySql.Dispose();
-                conexaoMySql.Dispose();
             }
         }
 
