@@ -78,7 +78,7 @@ namespace Kernel_Dalravex
             comandoMySql.CommandType = System.Data.CommandType.Text;
             // This returns true only when at least one row was affected. Statements that change no
             // rows report false even though they succeeded, and errors propagate to the caller.
-            sucesso = comandoMySql.ExecuteNonQuery() > 0 ? true : false;
+            sucesso = comandoMySql.ExecuteNonQuery() > 0;
             return sucesso;
         }
     }
