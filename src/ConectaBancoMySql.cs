@@ -13,7 +13,7 @@ namespace Kernel_Dalravex
     public class ConectaBancoMySql
     {
         //CONFIGURAÇÃO PARA MYSQL   
-        private string conectaBancoMySql = ConfigurationManager.ConnectionStrings["ConnectionDBTecnologia"].ToString();
+        private string stringConexaoMySql = ConfigurationManager.ConnectionStrings["ConnectionDBTecnologia"].ToString();
         private MySqlConnection conexaoMySql = new MySqlConnection();
         private MySqlCommand comandoMySql = new MySqlCommand();
         private MySqlDataAdapter adapterMySql = null;
@@ -34,7 +34,7 @@ namespace Kernel_Dalravex
                     // CommandTimeout is in seconds, so 60000 allows about 16.7 hours before a
                     // command times out.
                     comandoMySql.CommandTimeout = 60000;
-                    conexaoMySql.ConnectionString = conectaBancoMySql;
+                    conexaoMySql.ConnectionString = stringConexaoMySql;
                     conexaoMySql.Open();
                     sucesso = true;
                 }
