@@ -15,9 +15,9 @@ namespace Kernel_Dalravex
 
         public static int codigoLeituraMensagemLivre = 1025;
 
-        ///<summery>
+        ///<summary>
         ///Realiza insert para enviar os comandos
-        ///</summery>
+        ///</summary>
         public static bool EnviaComando(string pcodigoRastreador, string pcodigoComando, string pdescricaoComando,
                                         string pdescricaoComandoBin, string pcomandoTecnologia, DateTime pdataComando,int pTipoComando)
         {
